@@ -105,5 +105,7 @@ namespace TORRIREX.SpriteToolkit
 
     public enum MappingFrame { Texture, Sprite }
 
+    public enum Pivot { Inherit, Center }
+
     public enum ToolkitSource { ToolkitComponent, ProfileAsset }
 }
