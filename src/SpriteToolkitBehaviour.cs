@@ -39,7 +39,7 @@ namespace TORRIREX.SpriteToolkit
             {
                 if (value != m_DestinationRenderer)
                 {
-                    Apply(DefaultToolkit.Default, value, currentRendererType, m_MaterialSlot);
+                    Apply(DefaultToolkit.Default, m_DestinationRenderer, currentRendererType, m_MaterialSlot);
                     m_DestinationRenderer = getValidComponent(value);
                     m_lastDestinationRenderer = m_DestinationRenderer;
                     updateRendererDescription();

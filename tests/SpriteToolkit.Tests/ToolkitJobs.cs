@@ -44,5 +44,20 @@ namespace TORRIREX.SpriteToolkit.Tests
             toolkit.blur = new Blur { Active = false };
             Assert.Same(MaterialSet.Instance.defaultUnlitMaterial, renderer.sharedMaterial);
         }
+
+        [Fact]
+        public void J7_ChangingTheDestinationRendererGivesTheOldOneTheDefaultBack()
+        {
+            SpriteRenderer renderer = NewSpriteRenderer("J7");
+            var toolkit = renderer.gameObject.AddComponent<SpriteToolkit>();
+            toolkit.blur = new Blur { Active = true, Size = 2f };
+            var image = new GameObject("J7 image").AddComponent<UnityEngine.UI.Image>();
+
+            toolkit.DestinationRenderer = image;
+
+            Assert.Same(MaterialSet.Instance.defaultUnlitMaterial, renderer.sharedMaterial);
+            Assert.True(image.material.IsKeywordEnabled("BLUR_LOW"));
+            Assert.Equal(2f, image.material.GetVector(BlurID).x);
+        }
     }
 }
