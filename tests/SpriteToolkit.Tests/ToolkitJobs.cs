@@ -59,5 +59,93 @@ namespace TORRIREX.SpriteToolkit.Tests
             Assert.True(image.material.IsKeywordEnabled("BLUR_LOW"));
             Assert.Equal(2f, image.material.GetVector(BlurID).x);
         }
+
+        [Fact]
+        public void J2_ImageGetsItsOwnAdjustedMaterialAndNullWhenNothingIsActive()
+        {
+            var image = new GameObject("J2").AddComponent<UnityEngine.UI.Image>();
+            var toolkit = image.gameObject.AddComponent<SpriteToolkit>();
+
+            toolkit.blur = new Blur { Active = true, Size = 3f };
+            Material first = image.material;
+            Assert.Equal("Sprites/Sprite-Unlit-Adjusted", first.shader.name);
+            Assert.Equal(3f, first.GetVector(BlurID).x);
+
+            toolkit.blur = new Blur { Active = true, Size = 4f };
+            Assert.NotSame(first, image.material);
+            Assert.Equal(4f, image.material.GetVector(BlurID).x);
+
+            toolkit.blur = new Blur { Active = false };
+            Assert.Null(image.material);
+        }
+
+        [Fact]
+        public void J3_TwoSlotRendererTakesTheChosenSlotsAndMaterialTypes()
+        {
+            var particles = new GameObject("J3");
+            particles.AddComponent<ParticleSystem>();
+            var renderer = particles.AddComponent<ParticleSystemRenderer>();
+            var toolkit = particles.AddComponent<SpriteToolkit>();
+            toolkit.MaterialSlot = MaterialSlot.Secondary;
+
+            toolkit.blur = new Blur { Active = true, Size = 2f };
+            Assert.Same(MaterialSet.Instance.defaultUnlitMaterial, renderer.sharedMaterials[0]);
+            Assert.Equal("Sprites/Sprite-Unlit-Adjusted", renderer.sharedMaterials[1].shader.name);
+            Assert.Equal(2f, BlockOf(renderer, 1).GetVector(BlurID).x);
+
+            toolkit.SecondaryMaterialType = MaterialType.Lit;
+            toolkit.MaterialSlot = MaterialSlot.Both;
+            Assert.Equal("Sprites/Sprite-Unlit-Adjusted", renderer.sharedMaterials[0].shader.name);
+            Assert.Equal("Universal2D/Sprite-Lit-Adjusted", renderer.sharedMaterials[1].shader.name);
+            Assert.True(renderer.sharedMaterials[1].IsKeywordEnabled("BLUR_LOW"));
+            Assert.Equal(2f, BlockOf(renderer, 0).GetVector(BlurID).x);
+        }
+
+        [Fact]
+        public void J6_ResetAndSetKeepTheActiveStateAndSettersClamp()
+        {
+            var toolkit = NewSpriteRenderer("J6").gameObject.AddComponent<SpriteToolkit>();
+            var profile = ScriptableObject.CreateInstance<SpriteToolkitProfile>();
+            toolkit.blur = profile.blur = new Blur { Active = true, Size = 3f };
+
+            toolkit.resetBlur();
+            profile.resetBlur();
+            Assert.Equal(Blur.Unmodified.Size, toolkit.blur.Size);
+            Assert.True(toolkit.blur.Active && profile.blur.Active);
+            Assert.Equal(Blur.Unmodified.Size, profile.blur.Size);
+
+            toolkit.setBlurValues(new Blur { Active = false, Size = 7f });
+            profile.setBlurValues(new Blur { Active = false, Size = 7f });
+            Assert.True(toolkit.blur.Active && profile.blur.Active);
+            Assert.Equal(7f, toolkit.blur.Size);
+            Assert.Equal(7f, profile.blur.Size);
+
+            toolkit.deformation = new Deformation { Active = true, Strength = new Vector2(5f, -5f) };
+            profile.colorCorrection = new ColorCorrection { HueShift = 400f };
+            Assert.Equal(1f, toolkit.deformation.Strength.x);
+            Assert.Equal(-1f, toolkit.deformation.Strength.y);
+            Assert.Equal(180f, profile.colorCorrection.HueShift);
+        }
+
+        [Fact]
+        public void J8_DisablingOrDestroyingGivesTheDefaultBackAndResetMaterialAppliesAgain()
+        {
+            SpriteRenderer renderer = NewSpriteRenderer("J8");
+            var toolkit = renderer.gameObject.AddComponent<SpriteToolkit>();
+            toolkit.blur = new Blur { Active = true };
+            Material adjusted = renderer.sharedMaterial;
+
+            toolkit.enabled = false;
+            Assert.Same(MaterialSet.Instance.defaultUnlitMaterial, renderer.sharedMaterial);
+            toolkit.enabled = true;
+            Assert.Same(adjusted, renderer.sharedMaterial);
+
+            renderer.sharedMaterial = null;
+            toolkit.ResetMaterial();
+            Assert.Same(adjusted, renderer.sharedMaterial);
+
+            Object.DestroyImmediate(toolkit);
+            Assert.Same(MaterialSet.Instance.defaultUnlitMaterial, renderer.sharedMaterial);
+        }
     }
 }
