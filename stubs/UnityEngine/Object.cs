@@ -70,8 +70,6 @@ namespace UnityEngine
         }
 
         public Component GetComponent(Type type) => components.Find(type.IsInstanceOfType);
-
-        public T GetComponent<T>() where T : Component => (T)GetComponent(typeof(T));
     }
 
     public class Component : Object

@@ -30,7 +30,6 @@ namespace UnityEngine
         public void SetTexture(int nameID, Texture value) => values[nameID] = value;
         public void SetFloat(int nameID, float value) => values[nameID] = value;
 
-        public Color GetColor(int nameID) => GetVector(nameID);
         public Vector4 GetVector(int nameID) => values.TryGetValue(nameID, out object v) && v is Vector4 vector ? vector : default;
         public Texture GetTexture(int nameID) => values.TryGetValue(nameID, out object v) ? v as Texture : null;
         public float GetFloat(int nameID) => values.TryGetValue(nameID, out object v) && v is float f ? f : 0f;
@@ -52,7 +51,6 @@ namespace UnityEngine
         public Shader shader { get; set; }
 
         public void EnableKeyword(string keyword) => keywords.Add(keyword);
-        public void DisableKeyword(string keyword) => keywords.Remove(keyword);
         public bool IsKeywordEnabled(string keyword) => keywords.Contains(keyword);
 
         public void SetColor(int nameID, Color value) => properties.SetColor(nameID, value);
@@ -60,7 +58,6 @@ namespace UnityEngine
         public void SetTexture(int nameID, Texture value) => properties.SetTexture(nameID, value);
         public void SetFloat(int nameID, float value) => properties.SetFloat(nameID, value);
 
-        public Color GetColor(int nameID) => properties.GetColor(nameID);
         public Vector4 GetVector(int nameID) => properties.GetVector(nameID);
         public Texture GetTexture(int nameID) => properties.GetTexture(nameID);
         public float GetFloat(int nameID) => properties.GetFloat(nameID);
