@@ -134,6 +134,9 @@ namespace TORRIREX.SpriteToolkit.Tests
             var toolkit = renderer.gameObject.AddComponent<SpriteToolkit>();
             toolkit.blur = new Blur { Active = true };
             Material adjusted = renderer.sharedMaterial;
+            SpriteRenderer followerRenderer = NewSpriteRenderer("J8 follower");
+            var follower = followerRenderer.gameObject.AddComponent<SpriteToolkitReference>();
+            follower.Component = toolkit;
 
             toolkit.enabled = false;
             Assert.Same(MaterialSet.Instance.defaultUnlitMaterial, renderer.sharedMaterial);
@@ -143,9 +146,12 @@ namespace TORRIREX.SpriteToolkit.Tests
             renderer.sharedMaterial = null;
             toolkit.ResetMaterial();
             Assert.Same(adjusted, renderer.sharedMaterial);
+            Assert.Same(adjusted, followerRenderer.sharedMaterial);
 
             Object.DestroyImmediate(toolkit);
             Assert.Same(MaterialSet.Instance.defaultUnlitMaterial, renderer.sharedMaterial);
+            Assert.Null(follower.Component);
+            Assert.Same(MaterialSet.Instance.defaultUnlitMaterial, followerRenderer.sharedMaterial);
         }
     }
 }
