@@ -88,7 +88,7 @@ namespace TORRIREX.SpriteToolkit
         /// <param name="propBlock">The MaterialPropertyBlock to set the values.</param>
         public void ApplyValuesTo(MaterialPropertyBlock propBlock) {
             var ang = new Vector2(Mathf.Cos(Angle * Mathf.Deg2Rad), Mathf.Sin(Angle * Mathf.Deg2Rad));
-            propBlock.SetColor(prop_Blur, new Vector4(Size, ang.x, ang.y, 0));
+            propBlock.SetVector(prop_Blur, new Vector4(Size, ang.x, ang.y, 0));
         }
 
         /// <summary>
@@ -97,7 +97,7 @@ namespace TORRIREX.SpriteToolkit
         /// <param name="material">The Material to apply the values to.</param>
         public void ApplyValuesTo(Material material) {
             Vector2 ang = new Vector2(Mathf.Cos(Angle * Mathf.Deg2Rad), Mathf.Sin(Angle * Mathf.Deg2Rad));
-            material.SetColor(prop_Blur, new Vector4(Size, ang.x, ang.y, 0));
+            material.SetVector(prop_Blur, new Vector4(Size, ang.x, ang.y, 0));
         }
 
         /// <summary>

@@ -146,7 +146,7 @@ namespace TORRIREX.SpriteToolkit
             propBlock.SetVector(prop_Params1, new Vector4(hueMultMinMax.x - widtherror, hueMultMinMax.y + widtherror, saturationMultMinMax.x - widtherror, saturationMultMinMax.y + widtherror));
             propBlock.SetVector(prop_Params2, new Vector4(valueMultMinMax.x - widtherror, valueMultMinMax.y + widtherror, val, this.InvertSelection ? 1 : 0));
             propBlock.SetVector(prop_Params3, new Vector4(flipHue ? 1 : 0, Contribution, 0, 0));
-            propBlock.SetColor(prop_ReplacementColor, new Vector4(h, s, v, this.Replacement.a));
+            propBlock.SetVector(prop_ReplacementColor, new Vector4(h, s, v, this.Replacement.a));
             if (this.Method == SelectionMethod.Mask && ReplacementMask != null) {
                 propBlock.SetTexture(prop_ReplacementMaskTex, ReplacementMask);
                 if (MappingFrame != MappingFrame.Sprite)
@@ -180,7 +180,7 @@ namespace TORRIREX.SpriteToolkit
             material.SetVector(prop_Params1, new Vector4(hueMultMinMax.x - widtherror, hueMultMinMax.y + widtherror, saturationMultMinMax.x - widtherror, saturationMultMinMax.y + widtherror));
             material.SetVector(prop_Params2, new Vector4(valueMultMinMax.x - widtherror, valueMultMinMax.y + widtherror, val, this.InvertSelection ? 1 : 0));
             material.SetVector(prop_Params3, new Vector4(flipHue ? 1 : 0, Contribution, 0, 0));
-            material.SetColor(prop_ReplacementColor, new Vector4(h, s, v, this.Replacement.a));
+            material.SetVector(prop_ReplacementColor, new Vector4(h, s, v, this.Replacement.a));
             if (this.Method == SelectionMethod.Mask && ReplacementMask != null) {
                 material.SetTexture(prop_ReplacementMaskTex, ReplacementMask);
                 if (MappingFrame == MappingFrame.Texture)
