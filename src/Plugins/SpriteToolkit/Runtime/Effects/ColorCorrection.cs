@@ -37,6 +37,7 @@ namespace TORRIREX.SpriteToolkit
         private static int prop_ColorCorrection2 = Shader.PropertyToID("_ColorCorrection2");
         private static int prop_ColorCorrection3 = Shader.PropertyToID("_ColorCorrection3");
         private static int prop_ColorCorrection4 = Shader.PropertyToID("_ColorCorrection4");
+        private static int prop_ColorCorrectionMask = Shader.PropertyToID("_ColorCorrectionMask");
         public const int IDDigits = 10;
 
         public void Validate()
@@ -72,7 +73,7 @@ namespace TORRIREX.SpriteToolkit
 
         public int hasValues()
         {
-            if (this.Active && (double)this.Hue == 0.0 && ((double)this.Saturation == 0.0 && (double)this.Value == 0.0) && ((double)this.Lightness == 0.0 && (double)this.Brightness == 0.0 && ((double)this.Opacity == 1.0 || (double)this.ValuesAmount == 0.0)) && ((double)this.Contrast == 0.0 || (double)this.ValuesAmount == 0.0 && ((double)this.Red == 0.0 && (double)this.Green == 0.0) && (double)this.Blue == 0.0 || (double)this.LookUpAmount == 1.0))
+            if (this.Active && (double)this.Hue == 0.0 && ((double)this.Saturation == 0.0 && (double)this.Value == 0.0) && ((double)this.Lightness == 0.0 && (double)this.Brightness == 0.0 && ((double)this.Opacity == 1.0 || (double)this.ValuesAmount == 0.0)) && ((double)this.Contrast == 0.0 || (double)this.ValuesAmount == 0.0) && ((double)this.Red == 0.0 && (double)this.Green == 0.0) && (double)this.Blue == 0.0 && (double)this.LookUpAmount == 1.0)
                 return 0;
             return 1;
         }
@@ -126,7 +127,7 @@ namespace TORRIREX.SpriteToolkit
             nameKey = "cc" + (object)(num / 100) + (num2 >= 10 ? (object)("." + (num2 - 10).ToString()) : (num2 != 0 ? (object)"" : (object)(string)null));
             if ((uint)Mathf.Max(num - 1010, 0) % 100U > 0U)
                 mat.DisableKeyword("CC_ACTIVE_2");
-            if (num % 2 == 0)
+            if (this.hasLookUp(lut) == 1)
             {
                 mat.EnableKeyword("CC_ACTIVE_2");
                 mat.SetTexture(ColorCorrection.prop_ColorCorrection4, (Texture)lut);
@@ -137,7 +138,7 @@ namespace TORRIREX.SpriteToolkit
                 if ((UnityEngine.Object)mask != (UnityEngine.Object)null)
                 {
                     mat.EnableKeyword("CC_MASK_ON");
-                    mat.SetTexture(ColorCorrection.prop_ColorCorrection4, (Texture)mask);
+                    mat.SetTexture(ColorCorrection.prop_ColorCorrectionMask, (Texture)mask);
                 }
             }
             return num > 0;
