@@ -399,6 +399,12 @@ namespace TORRIREX.SpriteToolkit
         {
             MaterialRef mainMaterialRef = default(MaterialRef);
 
+            //Image materials aren't cached: destroy the one built for the last update before it is replaced
+            if (m_LastMaterialSet[0].paramsRef > 0 && image.material != null)
+            {
+                DestroyImmediate(image.material);
+            }
+
             if (props.isSomeAdjustmentActive())
             {
                 ImageRendererStatus imageStatus = new ImageRendererStatus(image);

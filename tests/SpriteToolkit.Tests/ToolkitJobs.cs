@@ -73,10 +73,13 @@ namespace TORRIREX.SpriteToolkit.Tests
 
             toolkit.blur = new Blur { Active = true, Size = 4f };
             Assert.NotSame(first, image.material);
+            Assert.True(first == null, "the replaced material is destroyed");
             Assert.Equal(4f, image.material.GetVector(BlurID).x);
 
+            Material second = image.material;
             toolkit.blur = new Blur { Active = false };
             Assert.Null(image.material);
+            Assert.True(second == null, "the material left behind is destroyed");
         }
 
         [Fact]
