@@ -333,9 +333,9 @@ namespace TORRIREX.SpriteToolkit
             switch (materialSlot)
             {
                 case MaterialSlot.Main:
-                    if (currentRendererType.isSingleMaterialRenderer() || materialSlotsList.Count == 1)
+                    if (currentRendererType.isSingleMaterialRenderer() || materialSlotsList.Count <= 1)
                     {
-                        renderer.sharedMaterial = getPorpertyMaterial(props, m_MainMaterialType, materialSlotsList[0], m_LastMaterialSet[0], ImageRendererStatus.Empty, out mainMaterialRef);
+                        renderer.sharedMaterial = getPorpertyMaterial(props, m_MainMaterialType, materialSlotsList.Count > 0 ? materialSlotsList[0] : null, m_LastMaterialSet[0], ImageRendererStatus.Empty, out mainMaterialRef);
 
                         if (currentRendererType.isMPBDependant())
                         {
@@ -347,9 +347,8 @@ namespace TORRIREX.SpriteToolkit
                     }
                     else
                     {
-                        materialSlotsArray[0] = getPorpertyMaterial(props, m_MainMaterialType, materialSlotsList[0], m_LastMaterialSet[0], ImageRendererStatus.Empty, out mainMaterialRef);
-                        materialSlotsArray[1] = materialSlotsList[1];
-                        renderer.sharedMaterials = materialSlotsArray;
+                        materialSlotsList[0] = getPorpertyMaterial(props, m_MainMaterialType, materialSlotsList[0], m_LastMaterialSet[0], ImageRendererStatus.Empty, out mainMaterialRef);
+                        renderer.sharedMaterials = materialSlotsList.ToArray();
 
                         if (currentRendererType.isMPBDependant())
                         {
@@ -370,7 +369,7 @@ namespace TORRIREX.SpriteToolkit
                     renderer.SetPropertyBlock(mpb, 1);
                     break;
                 case MaterialSlot.Both:
-                    Material m = getPorpertyMaterial(props, m_MainMaterialType, materialSlotsList[0], m_LastMaterialSet[0], ImageRendererStatus.Empty, out mainMaterialRef);
+                    Material m = getPorpertyMaterial(props, m_MainMaterialType, materialSlotsList.Count > 0 ? materialSlotsList[0] : null, m_LastMaterialSet[0], ImageRendererStatus.Empty, out mainMaterialRef);
                     secondaryMaterialRef = mainMaterialRef;
                     materialSlotsArray[0] = m;
 
