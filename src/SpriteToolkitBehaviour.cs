@@ -398,7 +398,7 @@ namespace TORRIREX.SpriteToolkit
         {
             MaterialRef mainMaterialRef = default(MaterialRef);
 
-            //Image materials aren't cached: destroy the one built for the last update before it is replaced
+            //Image materials aren't cached: destroy the one built for the last update before it is replaced or cleared
             if (m_LastMaterialSet[0].paramsRef > 0 && image.material != null)
             {
                 DestroyImmediate(image.material);
