@@ -179,7 +179,7 @@ namespace TORRIREX.SpriteToolkit
 
         protected abstract void updateState(bool updateDependencyChain);
         public abstract IToolkitProperties getProperties();
-        public abstract void SourcePropertiesChanged(IToolkitSource props, bool updateDependencieChain);
+        public abstract void SourcePropertiesChanged(IToolkitSource props, bool updateDependencyChain);
         public abstract bool isFinalSource();
         public abstract IToolkitSource getNextSource();
 
@@ -335,7 +335,7 @@ namespace TORRIREX.SpriteToolkit
                 case MaterialSlot.Main:
                     if (currentRendererType.isSingleMaterialRenderer() || materialSlotsList.Count <= 1)
                     {
-                        renderer.sharedMaterial = getPorpertyMaterial(props, m_MainMaterialType, materialSlotsList.Count > 0 ? materialSlotsList[0] : null, m_LastMaterialSet[0], ImageRendererStatus.Empty, out mainMaterialRef);
+                        renderer.sharedMaterial = getPropertyMaterial(props, m_MainMaterialType, materialSlotsList.Count > 0 ? materialSlotsList[0] : null, m_LastMaterialSet[0], ImageRendererStatus.Empty, out mainMaterialRef);
 
                         if (currentRendererType.isMPBDependant())
                         {
@@ -347,7 +347,7 @@ namespace TORRIREX.SpriteToolkit
                     }
                     else
                     {
-                        materialSlotsList[0] = getPorpertyMaterial(props, m_MainMaterialType, materialSlotsList[0], m_LastMaterialSet[0], ImageRendererStatus.Empty, out mainMaterialRef);
+                        materialSlotsList[0] = getPropertyMaterial(props, m_MainMaterialType, materialSlotsList[0], m_LastMaterialSet[0], ImageRendererStatus.Empty, out mainMaterialRef);
                         renderer.sharedMaterials = materialSlotsList.ToArray();
 
                         if (currentRendererType.isMPBDependant())
@@ -361,7 +361,7 @@ namespace TORRIREX.SpriteToolkit
                     break;
                 case MaterialSlot.Secondary:
                     materialSlotsArray[0] = renderer.sharedMaterial;
-                    materialSlotsArray[1] = getPorpertyMaterial(props, m_SecondaryMaterialType,
+                    materialSlotsArray[1] = getPropertyMaterial(props, m_SecondaryMaterialType,
                         materialSlotsList.Count > 1 ? materialSlotsList[1] : null, m_LastMaterialSet[1], ImageRendererStatus.Empty, out secondaryMaterialRef);
                     renderer.sharedMaterials = materialSlotsArray;
 
@@ -369,7 +369,7 @@ namespace TORRIREX.SpriteToolkit
                     renderer.SetPropertyBlock(mpb, 1);
                     break;
                 case MaterialSlot.Both:
-                    Material m = getPorpertyMaterial(props, m_MainMaterialType, materialSlotsList.Count > 0 ? materialSlotsList[0] : null, m_LastMaterialSet[0], ImageRendererStatus.Empty, out mainMaterialRef);
+                    Material m = getPropertyMaterial(props, m_MainMaterialType, materialSlotsList.Count > 0 ? materialSlotsList[0] : null, m_LastMaterialSet[0], ImageRendererStatus.Empty, out mainMaterialRef);
                     secondaryMaterialRef = mainMaterialRef;
                     materialSlotsArray[0] = m;
 
@@ -379,7 +379,7 @@ namespace TORRIREX.SpriteToolkit
                     }
                     else
                     {
-                        materialSlotsArray[1] = getPorpertyMaterial(props, m_SecondaryMaterialType,
+                        materialSlotsArray[1] = getPropertyMaterial(props, m_SecondaryMaterialType,
                             materialSlotsList.Count > 1 ? materialSlotsList[1] : null, m_LastMaterialSet[1], ImageRendererStatus.Empty, out secondaryMaterialRef);
                     }
                     renderer.sharedMaterials = materialSlotsArray;
@@ -407,7 +407,7 @@ namespace TORRIREX.SpriteToolkit
             if (props.isSomeAdjustmentActive())
             {
                 ImageRendererStatus imageStatus = new ImageRendererStatus(image);
-                Material m = getPorpertyMaterial(props, m_MainMaterialType, image.material, m_LastMaterialSet[0], imageStatus, out mainMaterialRef);
+                Material m = getPropertyMaterial(props, m_MainMaterialType, image.material, m_LastMaterialSet[0], imageStatus, out mainMaterialRef);
 
 
                 ApplyValuesFromPropsToMaterial(props, pivot, spriteArea, m, imageStatus);
@@ -572,7 +572,7 @@ namespace TORRIREX.SpriteToolkit
         /// <param name="assignedRef">Current MaterialRef (if any)</param>
         /// <param name="imageStatus">Stores current Image state</param>
         /// <param name="matRef">Returns MaterialRef</param>
-        Material getPorpertyMaterial(IToolkitProperties props, MaterialType mType, Material assigned, MaterialRef assignedRef, ImageRendererStatus imageStatus, out MaterialRef matRef)
+        Material getPropertyMaterial(IToolkitProperties props, MaterialType mType, Material assigned, MaterialRef assignedRef, ImageRendererStatus imageStatus, out MaterialRef matRef)
         {
             bool cacheMaterial = !imageStatus.isImage;
             bool reuseMaterial = true && !forceRecreateMaterial;

@@ -65,7 +65,7 @@ namespace TORRIREX.SpriteToolkit
         bool isEnabled();
         void OnValidate();
         IToolkitProperties getProperties();
-        void SourcePropertiesChanged(IToolkitSource props, bool updateDependencieChain);
+        void SourcePropertiesChanged(IToolkitSource props, bool updateDependencyChain);
         bool isFinalSource();
         IToolkitSource getNextSource();
     }

@@ -35,16 +35,16 @@ namespace TORRIREX.SpriteToolkit
             set { m_ToolkitProfile = value; if (m_Source == ToolkitSource.ProfileAsset) { updateState(true); } }
         }
 
-        protected override void updateState(bool updateDependencieChain)
+        protected override void updateState(bool updateDependencyChain)
         {
-            if (updateDependencieChain)
+            if (updateDependencyChain)
             {
                 dependencyChain.Clear();
                 fillSourcesPath(dependencyChain);
                 lastAppliedSource = dependencyChain.Peek();
                 RegisterToPropertiesSource(dependencyChain);
             }
-            InvokeSubscribers(this, updateDependencieChain);
+            InvokeSubscribers(this, updateDependencyChain);
             Apply(lastAppliedSource.getProperties(), m_DestinationRenderer, currentRendererType, m_MaterialSlot);
         }
 
@@ -99,7 +99,7 @@ namespace TORRIREX.SpriteToolkit
             }
         }
 
-        public override void SourcePropertiesChanged(IToolkitSource props, bool updateDependencieChain)
+        public override void SourcePropertiesChanged(IToolkitSource props, bool updateDependencyChain)
         {
             if (props == null)
             {
@@ -119,7 +119,7 @@ namespace TORRIREX.SpriteToolkit
 
             if (this.GetInstanceID() != props.GetObject().GetInstanceID())
             {
-                updateState(updateDependencieChain);
+                updateState(updateDependencyChain);
             }
             
         }

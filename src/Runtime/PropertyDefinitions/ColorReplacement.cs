@@ -133,7 +133,7 @@ namespace TORRIREX.SpriteToolkit
             float h, s, v;
             Color.RGBToHSV(this.TargetColor, out h, out s, out v);
             var flipHue = false;
-            Vector2 hueMultMinMax = geHueMinMax(h, this.HueRange, out flipHue);
+            Vector2 hueMultMinMax = getHueMinMax(h, this.HueRange, out flipHue);
             Vector2 saturationMultMinMax = getPingPongMinMax(s, this.SaturationRange);
             Vector2 valueMultMinMax = getPingPongMinMax(v, this.ValueRange);
             var val = 0f;
@@ -167,7 +167,7 @@ namespace TORRIREX.SpriteToolkit
             float h, s, v;
             Color.RGBToHSV(this.TargetColor, out h, out s, out v);
             var flipHue = false;
-            Vector2 hueMultMinMax = geHueMinMax(h, this.HueRange, out flipHue);
+            Vector2 hueMultMinMax = getHueMinMax(h, this.HueRange, out flipHue);
             Vector2 saturationMultMinMax = getPingPongMinMax(s, this.SaturationRange);
             Vector2 valueMultMinMax = getPingPongMinMax(v, this.ValueRange);
             var val = 0f;
@@ -204,7 +204,7 @@ namespace TORRIREX.SpriteToolkit
             return Active;
         }
 
-        private Vector2 geHueMinMax(float baseVal, MinMax minmax, out bool flip) {
+        private Vector2 getHueMinMax(float baseVal, MinMax minmax, out bool flip) {
             flip = false;
             if (Math.Abs(minmax.Min - minmax.Max) >= 1f)//checks if values create a full range (-1f to 1f)
                 return new Vector2(0f, 1f);

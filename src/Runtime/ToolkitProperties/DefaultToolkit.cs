@@ -29,7 +29,7 @@ namespace TORRIREX.SpriteToolkit
         public DrawOrder getDrawOrder() => DrawOrder.Unmodified;
         public void Subscribe(Action<IToolkitSource, bool> ev) { }
         public void UnSubscribe(Action<IToolkitSource, bool> ev) { }
-        public void SourcePropertiesChanged(IToolkitSource props, bool updateDependencieChain) {}
+        public void SourcePropertiesChanged(IToolkitSource props, bool updateDependencyChain) {}
         public bool isFinalSource() { return true; }
         public IToolkitSource getNextSource() { return null; }
         public void OnValidate() { }

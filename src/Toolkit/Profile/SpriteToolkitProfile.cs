@@ -51,7 +51,7 @@ namespace TORRIREX.SpriteToolkit
         public ColorCorrection colorCorrection
         {
             get { return m_ColorCorrection; }
-            set { value.Validate(); m_ColorCorrection = value; udpateDependants(); }
+            set { value.Validate(); m_ColorCorrection = value; updateDependants(); }
         }
 
         public ColorReplacement getColorReplacement()
@@ -61,7 +61,7 @@ namespace TORRIREX.SpriteToolkit
         public ColorReplacement colorReplacement
         {
             get { return m_ColorReplacement; }
-            set { value.Validate(); m_ColorReplacement = value; udpateDependants(); }
+            set { value.Validate(); m_ColorReplacement = value; updateDependants(); }
         }
         
         public Texture2D getReplacementMaskTexture2D()
@@ -71,7 +71,7 @@ namespace TORRIREX.SpriteToolkit
         public Texture2D replacementMask
         {
             get { return m_ReplacementMask; }
-            set { m_ReplacementMask = value; udpateDependants(); }
+            set { m_ReplacementMask = value; updateDependants(); }
         }
 
         public Blur getBlur()
@@ -81,7 +81,7 @@ namespace TORRIREX.SpriteToolkit
         public Blur blur
         {
             get { return m_Blur; }
-            set { value.Validate(); m_Blur = value; udpateDependants(); }
+            set { value.Validate(); m_Blur = value; updateDependants(); }
         }
 
         public Blend getBlend()
@@ -91,7 +91,7 @@ namespace TORRIREX.SpriteToolkit
         public Blend blend
         {
             get { return m_Blend; }
-            set { value.Validate(); m_Blend = value; udpateDependants(); }
+            set { value.Validate(); m_Blend = value; updateDependants(); }
         }
 
         public DrawOrder getDrawOrder()
@@ -101,7 +101,7 @@ namespace TORRIREX.SpriteToolkit
         public DrawOrder mask
         {
             get { return m_DrawOrder; }
-            set { value.Validate(); m_DrawOrder = value; udpateDependants(); }
+            set { value.Validate(); m_DrawOrder = value; updateDependants(); }
         }
 
         public Deformation getDeformation()
@@ -111,7 +111,7 @@ namespace TORRIREX.SpriteToolkit
         public Deformation deformation
         {
             get { return m_Deformation; }
-            set { value.Validate(); m_Deformation = value; udpateDependants(); }
+            set { value.Validate(); m_Deformation = value; updateDependants(); }
         }
         
         public TextureOverlay getTextureOverlay()
@@ -121,7 +121,7 @@ namespace TORRIREX.SpriteToolkit
         public TextureOverlay textureOverlay
         {
             get { return m_TextureOverlay; }
-            set { value.Validate(); m_TextureOverlay = value; udpateDependants(); }
+            set { value.Validate(); m_TextureOverlay = value; updateDependants(); }
         }
         public Texture2D getTextureOverlayTexture2D()
         {
@@ -130,7 +130,7 @@ namespace TORRIREX.SpriteToolkit
         public Texture2D textureOverlayTexture
         {
             get { return m_TextureOverlayTexture; }
-            set { m_TextureOverlayTexture = value; udpateDependants(); }
+            set { m_TextureOverlayTexture = value; updateDependants(); }
         }
         public Texture2D getTextureOverlayMaskTexture2D()
         {
@@ -139,7 +139,7 @@ namespace TORRIREX.SpriteToolkit
         public Texture2D textureOverlayMaskTexture
         {
             get { return m_TextureOverlayMaskTexture; }
-            set { m_TextureOverlayMaskTexture = value; udpateDependants(); }
+            set { m_TextureOverlayMaskTexture = value; updateDependants(); }
         }
 
         public Sprite getMainTextureSprite()
@@ -149,7 +149,7 @@ namespace TORRIREX.SpriteToolkit
         public Sprite mainTextureSprite
         {
             get { return m_MainTextureSprite; }
-            set { m_MainTextureSprite = value; udpateDependants(); }
+            set { m_MainTextureSprite = value; updateDependants(); }
         }
 
         public MainTexture getMainTexture()
@@ -159,7 +159,7 @@ namespace TORRIREX.SpriteToolkit
         public MainTexture mainTexture
         {
             get { return m_MainTexture; }
-            set { value.Validate(); m_MainTexture = value; udpateDependants(); }
+            set { value.Validate(); m_MainTexture = value; updateDependants(); }
         }
 
         public Texture2D getDeformationMapTexture2D()
@@ -170,7 +170,7 @@ namespace TORRIREX.SpriteToolkit
         public Texture2D deformationMap
         {
             get { return m_DeformationMap; }
-            set { m_DeformationMap = value; udpateDependants(); }
+            set { m_DeformationMap = value; updateDependants(); }
         }
 
         public Texture2D getLookUpTexture2D()
@@ -180,7 +180,7 @@ namespace TORRIREX.SpriteToolkit
         public Texture2D lookUp
         {
             get { return m_LookUp; }
-            set { m_LookUp = value; udpateDependants(); }
+            set { m_LookUp = value; updateDependants(); }
         }
 
         public Texture2D getCorrectionMaskTexture2D()
@@ -191,7 +191,7 @@ namespace TORRIREX.SpriteToolkit
         public Texture2D correctionMask
         {
             get { return m_CorrectionMask; }
-            set { m_CorrectionMask = value; udpateDependants(); }
+            set { m_CorrectionMask = value; updateDependants(); }
         }
 
         public Texture2D getDeformationMaskTexture2D()
@@ -202,7 +202,7 @@ namespace TORRIREX.SpriteToolkit
         public Texture2D deformationMask
         {
             get { return m_DeformationMask; }
-            set { m_DeformationMask = value; udpateDependants(); }
+            set { m_DeformationMask = value; updateDependants(); }
         }
 
         public OffsetAndTiling getOffsetAndTiling()
@@ -212,7 +212,7 @@ namespace TORRIREX.SpriteToolkit
         public OffsetAndTiling offsetAndTiling
         {
             get { return m_OffsetAndTiling; }
-            set { value.Validate(); m_OffsetAndTiling = value; udpateDependants(); }
+            set { value.Validate(); m_OffsetAndTiling = value; updateDependants(); }
         }
 
         public Outline getOutline()
@@ -222,7 +222,7 @@ namespace TORRIREX.SpriteToolkit
         public Outline outline
         {
             get { return m_Outline; }
-            set { value.Validate(); m_Outline = value; udpateDependants(); }
+            set { value.Validate(); m_Outline = value; updateDependants(); }
         }
 
         public ColorOverlay getColorOverlay()
@@ -232,12 +232,12 @@ namespace TORRIREX.SpriteToolkit
         public ColorOverlay colorOverlay
         {
             get { return m_ColorOverlay; }
-            set { value.Validate(); m_ColorOverlay = value; udpateDependants(); }
+            set { value.Validate(); m_ColorOverlay = value; updateDependants(); }
         }
         #endregion
         public void OnValidate()
         {
-        	udpateDependants();
+        	updateDependants();
         }
 
         public bool isEnabled()
@@ -272,7 +272,7 @@ namespace TORRIREX.SpriteToolkit
         }
 
         private System.Collections.Generic.List<System.Action<IToolkitSource, bool>> toolkitDependants = new System.Collections.Generic.List<System.Action<IToolkitSource, bool>>();
-        private void udpateDependants()
+        private void updateDependants()
         {
             InvokeSubscribers(this, false);
         }
@@ -282,7 +282,7 @@ namespace TORRIREX.SpriteToolkit
             return this;
         }
 
-        public void SourcePropertiesChanged(IToolkitSource props, bool updateDependencieChain)
+        public void SourcePropertiesChanged(IToolkitSource props, bool updateDependencyChain)
         {
             //no-op
         }

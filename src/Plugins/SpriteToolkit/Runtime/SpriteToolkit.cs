@@ -284,7 +284,7 @@ namespace TORRIREX.SpriteToolkit
 
         public override void SourcePropertiesChanged(
           IToolkitSource props,
-          bool updateDependencieChain)
+          bool updateDependencyChain)
         {
 
         }
