@@ -204,7 +204,7 @@ namespace TORRIREX.SpriteToolkit
             }
             if (c is Image)
             {
-                return c as Image;
+                return c;
             }
             
             return c.gameObject.GetComponent(typeof(Renderer));

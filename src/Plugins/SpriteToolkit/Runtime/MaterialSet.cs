@@ -42,10 +42,10 @@ namespace TORRIREX.SpriteToolkit
                     return MaterialSet._instance;
                 string name = typeof(MaterialSet).Name;
                 MaterialSet instance = Resources.Load<MaterialSet>(name);
-                if ((Object)instance == (Object)null)
+                if (instance == null)
                 {
-                    Debug.LogError((object)("Could not find a Scriptable Object with the name: " + name + " on the Resources folder."));
-                    MaterialSet._instance = (MaterialSet)null;
+                    Debug.LogError("Could not find a Scriptable Object with the name: " + name + " on the Resources folder.");
+                    MaterialSet._instance = null;
                 }
                 else
                 {
@@ -58,18 +58,18 @@ namespace TORRIREX.SpriteToolkit
 
         public static void BuildInstance()
         {
-           MaterialSet instance = MaterialSet.Instance;
+           _ = MaterialSet.Instance;
         }
 
         private void OnDestroy()
         {
             MaterialSet._instantiated = false;
-            MaterialSet._instance = (MaterialSet)null;
+            MaterialSet._instance = null;
         }
 
         private static bool is2DRendererActive()
         {
-            Debug.Log((object)GraphicsSettings.renderPipelineAsset.GetType().Name);
+            Debug.Log(GraphicsSettings.renderPipelineAsset.GetType().Name);
             return GraphicsSettings.renderPipelineAsset.GetType().Name.Contains(MaterialSet.Renderer2DName);
         }
 

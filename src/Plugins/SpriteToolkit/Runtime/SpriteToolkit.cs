@@ -279,7 +279,7 @@ namespace TORRIREX.SpriteToolkit
 
         public override IToolkitProperties getProperties()
         {
-            return this.enabled ? (IToolkitProperties)this : DefaultToolkit.Default;
+            return this.enabled ? this : DefaultToolkit.Default;
         }
 
         public override void SourcePropertiesChanged(
@@ -302,33 +302,33 @@ namespace TORRIREX.SpriteToolkit
 
         public override IToolkitSource getNextSource()
         {
-            return (IToolkitSource)null;
+            return null;
         }
 
         public bool isSomeAdjustmentActive()
         {
-            return (this.m_MainTexture.Active || this.m_OffsetAndTiling.Active || this.m_Deformation.Active || this.m_Blur.Active || this.m_ColorReplacement.Active || this.m_ColorCorrection.Active || this.m_ColorOverlay.Active || this.m_Outline.Active || this.m_TextureOverlay.Active) || this.m_DrawOrder.Active || this.m_Blend.Active;
+            return this.m_MainTexture.Active || this.m_OffsetAndTiling.Active || this.m_Deformation.Active || this.m_Blur.Active || this.m_ColorReplacement.Active || this.m_ColorCorrection.Active || this.m_ColorOverlay.Active || this.m_Outline.Active || this.m_TextureOverlay.Active || this.m_DrawOrder.Active || this.m_Blend.Active;
         }
 
         public void resetColorCorrection()
         {
             this.m_ColorCorrection = this.m_ColorCorrection.GetReseted();
-            this.m_LookUp = (Texture2D)null;
-            this.m_CorrectionMask = (Texture2D)null;
+            this.m_LookUp = null;
+            this.m_CorrectionMask = null;
             this.updateState(false);
         }
 
         public void resetColorReplacement()
         {
             this.m_ColorReplacement = this.m_ColorReplacement.GetReseted();
-            this.m_ReplacementMask = (Texture2D)null;
+            this.m_ReplacementMask = null;
             this.updateState(false);
         }
 
         public void resetMainTexture()
         {
             this.m_MainTexture = this.m_MainTexture.GetReseted();
-            this.m_MainTextureSprite = (Sprite)null;
+            this.m_MainTextureSprite = null;
             this.updateState(false);
         }
 
@@ -359,16 +359,16 @@ namespace TORRIREX.SpriteToolkit
         public void resetDeformation()
         {
             this.m_Deformation = this.m_Deformation.GetReseted();
-            this.m_DeformationMap = (Texture2D)null;
-            this.m_DeformationMask = (Texture2D)null;
+            this.m_DeformationMap = null;
+            this.m_DeformationMask = null;
             this.updateState(false);
         }
 
         public void resetTextureOverlay()
         {
             this.m_TextureOverlay = this.m_TextureOverlay.GetReseted();
-            this.m_TextureOverlayTexture = (Texture2D)null;
-            this.m_TextureOverlayMaskTexture = (Texture2D)null;
+            this.m_TextureOverlayTexture = null;
+            this.m_TextureOverlayMaskTexture = null;
             this.updateState(false);
         }
 

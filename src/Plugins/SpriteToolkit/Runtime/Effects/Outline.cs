@@ -52,14 +52,14 @@ namespace TORRIREX.SpriteToolkit
 
         public void ApplyValuesTo(MaterialPropertyBlock propBlock)
         {
-            propBlock.SetVector(Outline.prop_OutlineColor, (Vector4)this.Color);
+            propBlock.SetVector(Outline.prop_OutlineColor, this.Color);
             propBlock.SetVector(Outline.prop_OutlineParams1, new Vector4(this.Thickness, 1f - this.ContentFill, this.AlphaCutoff, 1f - this.LightInfluence));
             propBlock.SetVector(Outline.prop_OutlineParams2, new Vector4(this.Offset.x, this.Offset.y, 0f, 0f));
         }
 
         public void ApplyValuesTo(Material material)
         {
-            material.SetVector(Outline.prop_OutlineColor, (Vector4)this.Color);
+            material.SetVector(Outline.prop_OutlineColor, this.Color);
             material.SetVector(Outline.prop_OutlineParams1, new Vector4(this.Thickness, 1f - this.ContentFill, this.AlphaCutoff, 1f - this.LightInfluence));
             material.SetVector(Outline.prop_OutlineParams2, new Vector4(this.Offset.x, this.Offset.y, 0f, 0f));
         }
