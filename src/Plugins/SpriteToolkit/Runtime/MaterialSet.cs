@@ -81,25 +81,25 @@ namespace TORRIREX.SpriteToolkit
             MaterialRef materialRef = new MaterialRef(0, 0);
             if (props.isSomeAdjustmentActive())
             {
-                int num1 = 1;
-                materialRef.effectsRef += props.getOffsetAndTiling().getID() * num1;
-                int num2 = num1 * 10;
-                materialRef.effectsRef += props.getDeformation().getID(props.getDeformationMaskTexture2D()) * num2;
-                int num3 = num2 * 10;
-                materialRef.effectsRef += props.getBlur().getID() * num3;
-                int num4 = num3 * 10;
-                materialRef.effectsRef += props.getColorReplacement().getID() * num4;
-                int num5 = num4 * 10;
-                materialRef.effectsRef += props.getColorCorrection().getID(props.getLookUpTexture2D(), props.getCorrectionMaskTexture2D()) * num5;
-                int num6 = num5 * 100;
-                materialRef.effectsRef += props.getOutline().getID() * num6;
-                int num7 = num6 * 10;
-                materialRef.effectsRef += props.getTextureOverlay().getID(props.getTextureOverlayMaskTexture2D()) * num7;
+                int place = 1;
+                materialRef.effectsRef += props.getOffsetAndTiling().getID() * place;
+                place *= 10;
+                materialRef.effectsRef += props.getDeformation().getID(props.getDeformationMaskTexture2D()) * place;
+                place *= 10;
+                materialRef.effectsRef += props.getBlur().getID() * place;
+                place *= Blur.IDDigits;
+                materialRef.effectsRef += props.getColorReplacement().getID() * place;
+                place *= ColorReplacement.IDDigits;
+                materialRef.effectsRef += props.getColorCorrection().getID(props.getLookUpTexture2D(), props.getCorrectionMaskTexture2D()) * place;
+                place *= ColorCorrection.IDDigits;
+                materialRef.effectsRef += props.getOutline().getID() * place;
+                place *= Outline.IDDigits;
+                materialRef.effectsRef += props.getTextureOverlay().getID(props.getTextureOverlayMaskTexture2D()) * place;
                 materialRef.paramsRef = mType != MaterialType.Unlit ? 2 : 1;
-                int num9 = 10;
-                materialRef.paramsRef += props.getBlend().getID() * num9;
-                int num10 = num9 * 10;
-                materialRef.paramsRef += props.getDrawOrder().getID(imageStatus) * num10;
+                place = 10;
+                materialRef.paramsRef += props.getBlend().getID() * place;
+                place *= 10;
+                materialRef.paramsRef += props.getDrawOrder().getID(imageStatus) * place;
             }
             else
             {
