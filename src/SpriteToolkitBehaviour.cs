@@ -58,20 +58,20 @@ namespace TORRIREX.SpriteToolkit
 
             switch (m_DestinationRenderer.GetType().Name)
             {
-                case "SpriteRenderer":
+                case RendererNames.SpriteRenderer:
                     currentRendererType = RendererType.SpriteRenderer;
                     break;
-                case "SpriteShapeRenderer":
+                case RendererNames.SpriteShapeRenderer:
                     currentRendererType = RendererType.SpriteShapeRenderer;
                     break;
-                case "TilemapRenderer":
+                case RendererNames.TilemapRenderer:
                     currentRendererType = RendererType.TilemapRenderer;
                     break;
-                case "BillboardRenderer":
+                case RendererNames.BillboardRenderer:
                     currentRendererType = RendererType.BillboardRenderer;
                     break;
 
-                case "Image":
+                case RendererNames.Image:
                     currentRendererType = RendererType.Image;
                     break;
                 default:
