@@ -53,18 +53,17 @@ namespace TORRIREX.SpriteToolkit
 
         public int getID(Texture2D lut, Texture2D mask)
         {
-            int num = this.hasLookUp(lut);
-            int num2 = this.hasValues();
-            int num3 = 0;
-            if (!this.Active || (num2 == 0 && num == 0))
+            int lookUp = this.hasLookUp(lut);
+            int values = this.hasValues();
+            if (!this.Active || (values == 0 && lookUp == 0))
             {
-                return num3;
+                return 0;
             }
-            if (num2 == 0)
+            if (values == 0)
             {
                 return 1010 + this.hasMask(mask);
             }
-            if (num == 0)
+            if (lookUp == 0)
             {
                 return 1020 + this.hasMask(mask);
             }
@@ -73,21 +72,21 @@ namespace TORRIREX.SpriteToolkit
 
         public int hasValues()
         {
-            if (this.Active && (double)this.Hue == 0.0 && ((double)this.Saturation == 0.0 && (double)this.Value == 0.0) && ((double)this.Lightness == 0.0 && (double)this.Brightness == 0.0 && ((double)this.Opacity == 1.0 || (double)this.ValuesAmount == 0.0)) && ((double)this.Contrast == 0.0 || (double)this.ValuesAmount == 0.0) && ((double)this.Red == 0.0 && (double)this.Green == 0.0) && (double)this.Blue == 0.0 && (double)this.LookUpAmount == 1.0)
+            if (this.Active && this.Hue == 0f && this.Saturation == 0f && this.Value == 0f && this.Lightness == 0f && this.Brightness == 0f && (this.Opacity == 1f || this.ValuesAmount == 0f) && (this.Contrast == 0f || this.ValuesAmount == 0f) && this.Red == 0f && this.Green == 0f && this.Blue == 0f && this.LookUpAmount == 1f)
                 return 0;
             return 1;
         }
 
         public int hasLookUp(Texture2D t)
         {
-            return (!this.Active || !((UnityEngine.Object)t != (UnityEngine.Object)null))
+            return (!this.Active || t == null)
                 ? 0
                 : 1;
         }
 
         public int hasMask(Texture2D t)
         {
-            return (!this.Active || !((UnityEngine.Object)t != (UnityEngine.Object)null))
+            return (!this.Active || t == null)
                 ? 0
                 : 1;
         }
@@ -100,8 +99,8 @@ namespace TORRIREX.SpriteToolkit
             }
             else
             {
-                propBlock.SetVector(ColorCorrection.prop_ColorCorrection1, new Vector4((float)((double)this.Hue / 360.0 + 0.5), (float)((double)this.Saturation / 100.0 + 0.5), (float)((double)this.Value / 100.0 + 0.5), (float)((double)this.Lightness / 100.0 + 0.5)));
-                propBlock.SetVector(ColorCorrection.prop_ColorCorrection2, new Vector4((float)((double)this.Brightness / 100.0 + 0.5), this.Opacity, this.Contrast + 1f, this.ValuesAmount));
+                propBlock.SetVector(ColorCorrection.prop_ColorCorrection1, new Vector4((float)(this.Hue / 360.0 + 0.5), (float)(this.Saturation / 100.0 + 0.5), (float)(this.Value / 100.0 + 0.5), (float)(this.Lightness / 100.0 + 0.5)));
+                propBlock.SetVector(ColorCorrection.prop_ColorCorrection2, new Vector4((float)(this.Brightness / 100.0 + 0.5), this.Opacity, this.Contrast + 1f, this.ValuesAmount));
                 propBlock.SetVector(ColorCorrection.prop_ColorCorrection3, new Vector4(this.Red / 255f, this.Green / 255f, this.Blue / 255f, 1f - this.LookUpAmount));
             }
         }
@@ -114,34 +113,34 @@ namespace TORRIREX.SpriteToolkit
             }
             else
             {
-                material.SetVector(ColorCorrection.prop_ColorCorrection1, new Vector4((float)((double)this.Hue / 360.0 + 0.5), (float)((double)this.Saturation / 100.0 + 0.5), (float)((double)this.Value / 100.0 + 0.5), (float)((double)this.Lightness / 100.0 + 0.5)));
-                material.SetVector(ColorCorrection.prop_ColorCorrection2, new Vector4((float)((double)this.Brightness / 100.0 + 0.5), this.Opacity, this.Contrast + 1f, this.ValuesAmount));
+                material.SetVector(ColorCorrection.prop_ColorCorrection1, new Vector4((float)(this.Hue / 360.0 + 0.5), (float)(this.Saturation / 100.0 + 0.5), (float)(this.Value / 100.0 + 0.5), (float)(this.Lightness / 100.0 + 0.5)));
+                material.SetVector(ColorCorrection.prop_ColorCorrection2, new Vector4((float)(this.Brightness / 100.0 + 0.5), this.Opacity, this.Contrast + 1f, this.ValuesAmount));
                 material.SetVector(ColorCorrection.prop_ColorCorrection3, new Vector4(this.Red / 255f, this.Green / 255f, this.Blue / 255f, 1f - this.LookUpAmount));
             }
         }
 
         public bool PrepareMaterial(Material mat, Texture2D lut, Texture2D mask, out string nameKey)
         {
-            int num = this.getID(lut, mask);
-            int num2 = num % 100;
-            nameKey = "cc" + (object)(num / 100) + (num2 >= 10 ? (object)("." + (num2 - 10).ToString()) : (num2 != 0 ? (object)"" : (object)(string)null));
-            if ((uint)Mathf.Max(num - 1010, 0) % 100U > 0U)
+            int id = this.getID(lut, mask);
+            int variant = id % 100;
+            nameKey = "cc" + id / 100 + (variant >= 10 ? "." + (variant - 10) : "");
+            if (Mathf.Max(id - 1010, 0) % 100 > 0)
                 mat.DisableKeyword("CC_ACTIVE_2");
             if (this.hasLookUp(lut) == 1)
             {
                 mat.EnableKeyword("CC_ACTIVE_2");
-                mat.SetTexture(ColorCorrection.prop_ColorCorrection4, (Texture)lut);
+                mat.SetTexture(ColorCorrection.prop_ColorCorrection4, lut);
             }
-            if (num >= 1010)
+            if (id >= 1010)
             {
                 mat.EnableKeyword("CC_ACTIVE");
-                if ((UnityEngine.Object)mask != (UnityEngine.Object)null)
+                if (mask != null)
                 {
                     mat.EnableKeyword("CC_MASK_ON");
-                    mat.SetTexture(ColorCorrection.prop_ColorCorrectionMask, (Texture)mask);
+                    mat.SetTexture(ColorCorrection.prop_ColorCorrectionMask, mask);
                 }
             }
-            return num > 0;
+            return id > 0;
         }
 
         public ColorCorrection GetReseted()
