@@ -136,26 +136,26 @@ namespace TORRIREX.SpriteToolkit
         public int getID(Texture2D LookUp, Texture2D mask) {
             var index = 0;
             if (Active) {
-                bool m_LookUp = LookUpContribution > 0f && LookUp != null;
-                bool m_Levels = Input != Unmodified.Input || Gamma != Unmodified.Gamma || Output != Unmodified.Output;
-                bool m_GradeMap = HueShift != Unmodified.HueShift || Saturation != Unmodified.Saturation || Lightness != Unmodified.Lightness || Contrast != Unmodified.Contrast || Intensity != Unmodified.Intensity;
-                var miOffSet = mask == null ? 0 : 5;
-                if (m_LookUp)
+                bool useLookUp = LookUpContribution > 0f && LookUp != null;
+                bool useLevels = Input != Unmodified.Input || Gamma != Unmodified.Gamma || Output != Unmodified.Output;
+                bool useGradeMap = HueShift != Unmodified.HueShift || Saturation != Unmodified.Saturation || Lightness != Unmodified.Lightness || Contrast != Unmodified.Contrast || Intensity != Unmodified.Intensity;
+                var maskOffset = mask == null ? 0 : 5;
+                if (useLookUp)
                     index++;
-                if (m_Levels)
+                if (useLevels)
                     index += 2;
-                if (m_GradeMap)
+                if (useGradeMap)
                     index += 4;
 
                 if (index == 0 || index == 4)
-                    return 2 + miOffSet;
+                    return 2 + maskOffset;
                 if (index == 1)
-                    return 1 + miOffSet;
+                    return 1 + maskOffset;
                 if (index == 2)
-                    return 3 + miOffSet;
+                    return 3 + maskOffset;
                 if (index == 6)
-                    return 4 + miOffSet;
-                return 5 + miOffSet;
+                    return 4 + maskOffset;
+                return 5 + maskOffset;
             }
             return index;
         }
@@ -168,7 +168,7 @@ namespace TORRIREX.SpriteToolkit
         /// <param name="correctionMask">the CorrectionMask texture used by this property group.</param>
         /// <param name="spriteArea">the bounds of the sprite being rendered to calculate mask positions.</param>
         public void ApplyValuesTo(MaterialPropertyBlock propBlock, Texture2D LookUp, Texture2D CorrectionMask, Rect spriteArea) {
-            propBlock.SetVector(prop_HSVC, new Vector4((float)HueShift * Mathf.Deg2Rad, Saturation / 100f, Lightness / 100f, Contrast));
+            propBlock.SetVector(prop_HSVC, new Vector4(HueShift * Mathf.Deg2Rad, Saturation / 100f, Lightness / 100f, Contrast));
 
             propBlock.SetVector(prop_CorrectionParams, new Vector4(InvertColors ? 1 : 0, Input.Min / 255f, Input.Max / 255f, Gamma));
             propBlock.SetVector(prop_CorrectionParams2, new Vector4(Intensity, 0, 0, 0));
@@ -176,7 +176,7 @@ namespace TORRIREX.SpriteToolkit
 
             if (LookUpContribution > 0 && LookUp != null) {
                 propBlock.SetTexture(prop_LookUpTex, LookUp);
-                propBlock.SetVector(prop_LookUpParams, new Vector4(0.5f / LookUp.width, 0.5f / LookUp.height, (float)lut_colors, ((float)lut_colors - 1) / (float)lut_colors));
+                propBlock.SetVector(prop_LookUpParams, new Vector4(0.5f / LookUp.width, 0.5f / LookUp.height, lut_colors, (lut_colors - 1) / lut_colors));
             }
             if (CorrectionMask != null) {
                 propBlock.SetTexture(prop_CorrectionMaskTex, CorrectionMask);
@@ -196,7 +196,7 @@ namespace TORRIREX.SpriteToolkit
         /// <param name="correctionMask">the CorrectionMask texture used by this property group.</param>
         /// <param name="spriteArea">the bounds of the sprite being rendered to calculate mask positions.</param>
         public void ApplyValuesTo(Material material, Texture2D LookUp, Texture2D CorrectionMask, Rect spriteArea) {
-            material.SetVector(prop_HSVC, new Vector4((float)HueShift * Mathf.Deg2Rad, Saturation / 100f, Lightness / 100f, Contrast));
+            material.SetVector(prop_HSVC, new Vector4(HueShift * Mathf.Deg2Rad, Saturation / 100f, Lightness / 100f, Contrast));
 
             material.SetVector(prop_CorrectionParams, new Vector4(InvertColors ? 1 : 0, Input.Min / 255f, Input.Max / 255f, Gamma));
             material.SetVector(prop_CorrectionParams2, new Vector4(Intensity, 0, 0, 0));
@@ -204,7 +204,7 @@ namespace TORRIREX.SpriteToolkit
 
             if (LookUpContribution > 0 && LookUp != null) {
                 material.SetTexture(prop_LookUpTex, LookUp);
-                material.SetVector(prop_LookUpParams, new Vector4(0.5f / LookUp.width, 0.5f / LookUp.height, (float)lut_colors, ((float)lut_colors - 1) / (float)lut_colors));
+                material.SetVector(prop_LookUpParams, new Vector4(0.5f / LookUp.width, 0.5f / LookUp.height, lut_colors, (lut_colors - 1) / lut_colors));
             }
             if (CorrectionMask != null) {
                 material.SetTexture(prop_CorrectionMaskTex, CorrectionMask);
@@ -225,7 +225,7 @@ namespace TORRIREX.SpriteToolkit
         /// <param name="nameKey">Outputs the property groups material "Id".</param>
         /// <returns>Returns if the property group is active.</returns>
         public bool PrepareMaterial(Material mat, Texture2D LookUp, Texture2D mask, out string nameKey) {
-            var index = Math.Max(0, getID(LookUp, mask) - 1); ;//getId can be 0 wich shouldn't be a real case; but we need to be safe
+            var index = Math.Max(0, getID(LookUp, mask) - 1);//getId can be 0 wich shouldn't be a real case; but we need to be safe
             nameKey = MaterialNameKeys[index];
             if (Active) mat.EnableKeyword(ShaderKeywords[index]);
             return this.Active;
